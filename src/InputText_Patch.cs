@@ -292,7 +292,7 @@ namespace BuildShare
                 {
                     try
                     {
-                        BuildShare.GetBuilds(consolePrint: true);
+                        BuildShare.GetBuilds(format: true);
                     }
                     catch (Exception e)
                     {
