@@ -278,8 +278,6 @@ namespace BuildShare {
 		/// through 9. Only pieces in the Building category are shown, and they are tinted green.
 		/// </summary>
 		public static void PreBuild(string buildName, Vector3 offset_loc, float rotY, float percentage) {
-			// Clearing before StopPreBuild drops these references without destroying the objects.
-			Init.instance.prebuilds.Clear();
 			prebuildName = buildName;
 			prebuildPerc = percentage;
 			Stopwatch stopwatch = Stopwatch.StartNew();
@@ -469,10 +467,10 @@ namespace BuildShare {
 			Log.Message(text + vector.ToString());
 		}
 		/// <summary>
-		/// Always reports true.
+		/// The origin means none is set, as Utilities.GetSavePoint reads it.
 		/// </summary>
 		public static bool HasCenterPoint() {
-			return true;
+			return !Init.instance.savePoint.Equals(new Vector3(0f, 0f, 0f));
 		}
 		public static Vector3 GetCenterPoint() {
 			return Init.instance.savePoint;

@@ -34,9 +34,7 @@ namespace BuildShare {
 			Vector3 position = transform.position;
 			Log.Message("Attempting To Flatten...");
 			GameObject prefab = ZNetScene.instance.GetPrefab("raise");
-			// prefab is dereferenced before the null check, so a missing "raise" prefab throws
-			// here.
-			if (prefab.GetComponent<Piece>() == null || prefab == null) {
+			if (prefab == null || prefab.GetComponent<Piece>() == null) {
 				Log.Warning("TM Flatten", "Flatten Creation Corrupted : Cancelling!");
 				return;
 			}

@@ -33,8 +33,6 @@ public class ConsoleTests : Play {
 
 	[Fact]
 	public void SaveRules() {
-		Run("bs savepoint", "bs save 10 land true");
-		Assert.Contains("raise    1  -.5 -3", File.ReadAllLines("BuildShare/Builds/land.vbuild"));
 		Assert.Contains("NEED VALID POSITIVE RADIUS", Run("bs save x hut"));
 		Assert.Contains("NEED VALID ARGUMENTS", Run("bs save 10 hut maybe"));
 		Assert.False(File.Exists("BuildShare/Builds/hut.vbuild"));
@@ -44,6 +42,14 @@ public class ConsoleTests : Play {
 	public void SavePointCentresTheSave() {
 		Assert.Contains("Set Save Point To: (100.00, 10.00, 100.00)", Run("bs savepoint", "goto 300 0 300", "bs save 3 hut true"));
 		Assert.Contains("wood_floor    1   2", File.ReadAllLines("BuildShare/Builds/hut.vbuild"));
+	}
+
+	[Fact]
+	public void WithoutASavePointShowRadiusAndSaveCentreOnThePlayer() {
+		Run("bs showradius 5");
+		Assert.Equal(Blue, Emission(At(Floor, 100, 10, 102)));
+		Run("bs save 10 land true");
+		Assert.Contains("raise    1  -.5 -3", File.ReadAllLines("BuildShare/Builds/land.vbuild"));
 	}
 
 	[Fact]
@@ -86,6 +92,12 @@ public class ConsoleTests : Play {
 		Assert.Null(At(Floor, 202, 0, 202));
 		Assert.Equal(Green, Emission(At(Floor, 203, 0, 200)));
 		Run("bs stop");
+		Assert.Empty(Things(Floor).Where(f => f.transform.position.x > 150));
+	}
+
+	[Fact]
+	public void ASecondPreBuildReplacesTheFirstGhost() {
+		Run("bs save 10 hut", "goto 200 0 200", "bs prebuild hut", "bs prebuild hut 50", "bs stop");
 		Assert.Empty(Things(Floor).Where(f => f.transform.position.x > 150));
 	}
 
