@@ -380,6 +380,32 @@ namespace BuildShare
                     BuildShare.RemoveRecentProps();
                 }
 
+                if (words[1] == "flatten")
+                {
+                    // A missing y is passed as 0, which Flatten reads as the same as x.
+                    float y = 0;
+                    if (words.Length > 2 && float.TryParse(words[2], out float x) && (words.Length < 4 || float.TryParse(words[3], out y)))
+                    {
+                        TerrainMaster.Flatten(x, y);
+                    }
+                    else
+                    {
+                        Log.Warning("tm flatten", "Requires valid Lengths: tm flatten [x] [y]");
+                    }
+                }
+
+                if (words[1] == "break")
+                {
+                    if (words.Length > 2 && float.TryParse(words[2], out float radius))
+                    {
+                        TerrainMaster.RemoveTerrain(radius);
+                    }
+                    else
+                    {
+                        Log.Warning("tm break", "Requires valid Radius: tm break [radius]");
+                    }
+                }
+
                 if (words[1] == "clear")
                 {
                     // The radius is not range-checked here, despite the 0-999 named in the

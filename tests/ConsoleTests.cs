@@ -142,6 +142,26 @@ public class ConsoleTests : Play {
 	}
 
 	[Fact]
+	public void FlattenPlacesRaisePiecesFromUnderThePlayer() {
+		Run("tm flatten 3 2");
+		Assert.Equal(7, Things("raise(Clone)").Length);
+		Assert.NotNull(At("raise(Clone)", 101, 9.5f, 102));
+		Run("tm flatten 2");
+		Assert.Equal(11, Things("raise(Clone)").Length);
+		Assert.Contains("tm flatten [x] [y]", Run("tm flatten"));
+		ZNetScene.instance.m_prefabs.Remove(ZNetScene.instance.GetPrefab("raise"));
+		Assert.Contains("Flatten Creation Corrupted", Run("tm flatten 1"));
+	}
+
+	[Fact]
+	public void BreakRemovesPlacedLandscapeWithinTheRadius() {
+		Run("tm break 5");
+		Assert.Empty(Things("raise(Clone)").Concat(Things("fire_pit(Clone)")));
+		Assert.Equal(7, Object.FindObjectsOfType<Piece>().Length);
+		Assert.Contains("tm break [radius]", Run("tm break x"));
+	}
+
+	[Fact]
 	public void UiHidesAndAnchorsTheTitleButton() {
 		Assert.DoesNotContain("BuildShare 1.5.1", Run("bs ui", "screen"));
 		Assert.Contains("Button 6,6 160x40 BuildShare 1.5.1", Run("bs ui tl", "screen"));
