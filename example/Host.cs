@@ -77,7 +77,7 @@ public static class Host {
 			if (transform.parent != null || Vector3.Distance(transform.position, center) > radius || (thing.GetComponent<Renderer>() == null && thing.GetComponentInChildren<Collider>() == null)) {
 				continue;
 			}
-			string text = thing.name + " at " + transform.position + " yaw " + Math.Round(transform.eulerAngles.y);
+			string text = thing.name + " at " + transform.position + " yaw " + Math.Round(transform.eulerAngles.y) % 360;
 			Piece piece = thing.GetComponent<Piece>();
 			if (piece != null) {
 				text += " creator " + piece.m_creator;

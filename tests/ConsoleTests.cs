@@ -6,8 +6,6 @@ using UnityEngine;
 using Xunit;
 
 public class ConsoleTests : Play {
-	private const string Floor = "wood_floor(Clone)";
-
 	[Fact]
 	public void SpawnStartsThePluginAndShowsTheTitleButton() {
 		Assert.Equal("1.5.1", Init.instance.version);

@@ -17,6 +17,7 @@ public abstract class Play {
 		return true;
 	});
 	private readonly StringWriter m_output = new StringWriter();
+	protected const string Floor = "wood_floor(Clone)";
 
 	protected Play() {
 		Directory.SetCurrentDirectory(Directory.CreateTempSubdirectory().FullName);
@@ -35,6 +36,7 @@ public abstract class Play {
 		}
 		return m_output.ToString().Substring(start);
 	}
+	protected string Printed => m_output.ToString();
 	protected static GameObject[] Things(string name) {
 		return Object.FindObjectsOfType<GameObject>().Where(o => o.name == name).ToArray();
 	}
