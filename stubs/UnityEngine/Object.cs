@@ -31,9 +31,7 @@ namespace UnityEngine {
 		}
 
 		public static T Instantiate<T>(T original) where T : Object {
-			GameObject copy = Copy((GameObject)(Object)original, null);
-			copy.name = original.name + "(Clone)";
-			return (T)(Object)copy;
+			return Instantiate(original, (Transform)null);
 		}
 		/// <summary>
 		/// The copy keeps the original's local pose under the new parent.
