@@ -284,7 +284,6 @@ namespace BuildShare {
 			BuildShare.StopPreBuild();
 			string directory = Init.instance.GetBuildDirectory();
 			Init.instance.BuildShare();
-			Init.instance.m_inPrebuild = true;
 			BuildShare.UnDrawRadius();
 			if (!buildName.EndsWith(".vbuild")) {
 				buildName += ".vbuild";
@@ -296,7 +295,9 @@ namespace BuildShare {
 				string[] lines = File.ReadAllLines(directory + buildName);
 				Transform transform = Player.m_localPlayer.transform;
 				Vector3 position = transform.position;
-				GameObject root = Object.Instantiate<GameObject>(new GameObject(), transform);
+				GameObject blank = new GameObject();
+				GameObject root = Object.Instantiate<GameObject>(blank, transform);
+				Object.Destroy(blank);
 				List<Transform> targets = new List<Transform>();
 				List<GameObject> prefabs = new List<GameObject>();
 				// A percentage above 100 would index past the end of lines; the exception is
@@ -342,6 +343,7 @@ namespace BuildShare {
 				root.transform.eulerAngles = new Vector3(root.transform.eulerAngles.x, newY, root.transform.eulerAngles.z);
 				root.transform.position += offset_loc;
 				Init.instance.parent = root;
+				Init.instance.m_inPrebuild = true;
 				for (int j = 0; j < targets.Count; j++) {
 					// Colliders and the Piece component are stripped so the ghost can't be hit or
 					// treated as a real placed piece.
@@ -440,8 +442,8 @@ namespace BuildShare {
 			}
 		}
 		/// <summary>
-		/// Undo for the last Build only. Entries already destroyed are skipped, and pieces created
-		/// by other players survive because owner is true.
+		/// Undo for the last Build only. Entries already destroyed or without a Piece are skipped,
+		/// and pieces created by other players survive because owner is true.
 		/// </summary>
 		public static void RemoveRecentProps() {
 			Init init = Init.instance;
@@ -451,8 +453,7 @@ namespace BuildShare {
 			}
 			List<Piece> list = new List<Piece>();
 			for (int i = 0; i < init.mostRecent.Count; i++) {
-				if (!(init.mostRecent[i] == null)) {
-					// A placed object without a Piece adds null here.
+				if (!(init.mostRecent[i] == null) && init.mostRecent[i].GetComponent<Piece>() != null) {
 					list.Add(init.mostRecent[i].GetComponent<Piece>());
 				}
 			}

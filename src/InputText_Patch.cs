@@ -15,8 +15,10 @@ namespace BuildShare
         public static bool Prefix(Console __instance)
         {
             Console context = Console.instance;
-            // Init.instance is only set after the first player spawn, so console input before that
-            // throws here.
+            // Init.instance is only set after the first player spawn; input before that is left to
+            // the game.
+            if (Init.instance == null)
+                return true;
             string version = Init.instance.version;
             string str = context.m_input.text;
             // Splitting on single spaces keeps empty entries, so a doubled space moves every later
@@ -116,9 +118,9 @@ namespace BuildShare
                 {
                     try
                     {
-                        // The radius is clamped to 0..11, so "forcedebuild 50" removes within 11
-                        // while the help text says under 10.
-                        BuildShare.RemoveProps(Mathf.Clamp(float.Parse(words[2]), 0, 11), false);
+                        // The radius is clamped to 0..10, so "forcedebuild 50" removes within less
+                        // than 10, as the help text says.
+                        BuildShare.RemoveProps(Mathf.Clamp(float.Parse(words[2]), 0, 10), false);
                     }
                     catch (Exception e)
                     {
@@ -143,12 +145,14 @@ namespace BuildShare
                         if (words.Length == 4)
                         {
                             /* Save Build */
-                            BuildShare.SaveBuild(r, words[3]);
+                            if (BuildShare.HasCenterPoint())
+                                BuildShare.SaveBuild(r, words[3], false, BuildShare.GetCenterPoint());
+                            else
+                                BuildShare.SaveBuild(r, words[3]);
                         }
                         /* Terrain Parameter*/
                         else if (words.Length == 5)
                         {
-                            // Only the five-word form uses the savepoint when one is set.
                             if (bool.TryParse(words[4], out bool C))
                             {
                                 /* Save Build */

@@ -178,6 +178,7 @@ namespace BuildShare
                 // tracks the folder live. The cost is a directory read per repaint and input
                 // event.
                 list = BuildShare.GetBuilds(false);
+                indexNumber = Mathf.Clamp(indexNumber, 0, list.Count - 1);
                 scrollViewVector_Build = GUI.BeginScrollView(new Rect(165, topSpacer, 180, 470), scrollViewVector_Build, new Rect(0, 0, 140, 725));
                 {
                     GUI.Box(new Rect(15, 5, 140, 720), "");
@@ -223,9 +224,8 @@ namespace BuildShare
                     }
                     else
                     {
-                        // Reads list[indexNumber] with no bounds check, so indexNumber must stay
-                        // below list.Count. The list is re-fetched each frame while the build menu
-                        // is open, so a shorter list after a file is removed leaves a stale index.
+                        // indexNumber is kept below list.Count where the list is re-fetched, so a
+                        // shorter list after a file is removed falls back to its last entry.
                         GUI.Label(new Rect(dropDownRect.x + 5, dropDownRect.y, 300, 25), list[indexNumber]);
                         if (GUI.Button(new Rect(15, 255, 110, 30), "~BUILD~"))
                         {

@@ -92,7 +92,6 @@ namespace BuildShare {
 						break;
 					} else if (!(parentObject == null) && parentName.Contains(str)) {
 						target = parentObject;
-						break;
 					}
 				}
 				if (!(target == null)) {

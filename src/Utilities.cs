@@ -8,38 +8,34 @@ namespace BuildShare {
 		public static float xAnchor = 0f;
 		public static float yAnchor = 0f;
 		/// <summary>
-		/// Parses a saved number whatever decimal separator it uses. Any "E-" is deleted, so an
-		/// exponent like "1.5E-05" becomes "1.505". A failed parse logs and returns 0.
+		/// Parses a saved number whatever decimal separator it uses, with any exponent like
+		/// "1.5E-05". A failed parse logs and returns 0.
 		/// </summary>
 		public static float AdvancedParse(string value, bool commaValid) {
-			if (value.Contains("E-")) {
-				value = value.Replace("E-", "");
-			}
-
 			float result;
 			if (value.Contains(",") && !commaValid) {
 				// fr-FR uses a comma for decimals and en-GB uses a dot; these culture names are
 				// used to pick the separator.
 				CultureInfo cultureInfo = CultureInfo.CreateSpecificCulture("fr-FR");
-				if (float.TryParse(value, NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, cultureInfo, out result)) {
+				if (float.TryParse(value, NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint | NumberStyles.AllowExponent, cultureInfo, out result)) {
 					return result;
 				}
 				Log.Warning("<Region-Conversion>: " + value, "Conversion Failed!");
 			} else if (value.Contains(".") & commaValid) {
 				CultureInfo cultureInfo = CultureInfo.CreateSpecificCulture("en-GB");
-				if (float.TryParse(value, NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, cultureInfo, out result)) {
+				if (float.TryParse(value, NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint | NumberStyles.AllowExponent, cultureInfo, out result)) {
 					return result;
 				}
 				Log.Warning("<Region-Conversion>: " + value, "Conversion Failed!");
 			} else if (!commaValid && value.Contains(".")) {
 				CultureInfo cultureInfo = CultureInfo.CreateSpecificCulture("en-GB");
-				if (float.TryParse(value, NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, cultureInfo, out result)) {
+				if (float.TryParse(value, NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint | NumberStyles.AllowExponent, cultureInfo, out result)) {
 					return result;
 				}
 				Log.Message("<Failed-Output>: " + value);
 			} else if (commaValid && value.Contains(",")) {
 				CultureInfo cultureInfo = CultureInfo.CreateSpecificCulture("fr-FR");
-				if (float.TryParse(value, NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, cultureInfo, out result)) {
+				if (float.TryParse(value, NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint | NumberStyles.AllowExponent, cultureInfo, out result)) {
 					return result;
 				}
 				Log.Message("<Failed-Output>: " + value);

@@ -1,6 +1,7 @@
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using BuildShare;
 using UnityEngine;
 using Xunit;
@@ -10,6 +11,13 @@ public class ConsoleTests : Play {
 	public void SpawnStartsThePluginAndShowsTheTitleButton() {
 		Assert.Equal("1.5.1", Init.instance.version);
 		Assert.Contains("Button 6,540 160x40 BuildShare 1.5.1", Run("screen"));
+	}
+
+	[Fact]
+	public void InputBeforeTheFirstSpawnIsLeftToTheGame() {
+		typeof(Init).GetField("m_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		Run("bs");
+		Assert.Equal("", Console.instance.m_input.text);
 	}
 
 	[Fact]
@@ -40,6 +48,8 @@ public class ConsoleTests : Play {
 	public void SavePointCentresTheSave() {
 		Assert.Contains("Set Save Point To: (100.00, 10.00, 100.00)", Run("bs savepoint", "goto 300 0 300", "bs save 3 hut true"));
 		Assert.Contains("wood_floor    1   2", File.ReadAllLines("BuildShare/Builds/hut.vbuild"));
+		Run("bs save 3 shed");
+		Assert.Contains("wood_floor    1   2", File.ReadAllLines("BuildShare/Builds/shed.vbuild"));
 	}
 
 	[Fact]
@@ -73,11 +83,12 @@ public class ConsoleTests : Play {
 	}
 
 	[Fact]
-	public void BuildReadsCommaDecimals() {
+	public void BuildReadsCommaDecimalsAndExponents() {
 		Directory.CreateDirectory("BuildShare/Builds");
-		File.WriteAllText("BuildShare/Builds/comma.vbuild", "wood_floor 0 0 0 1 1,5 0 -2,25\n");
+		File.WriteAllText("BuildShare/Builds/comma.vbuild", "wood_floor 0 0 0 1 1,5 0 -2,25\nwood_wall 0 0 0 1 1.5E-05 0 3,5E-05\n");
 		Run("goto 200 0 200", "bs build comma");
 		Assert.NotNull(At(Floor, 201.5f, 0, 197.75f));
+		Assert.NotNull(At("wood_wall(Clone)", 200, 0, 200));
 	}
 
 	[Fact]
@@ -107,7 +118,7 @@ public class ConsoleTests : Play {
 	}
 
 	[Fact]
-	public void DebuildRemovesOwnPiecesAndForceDebuildAllWithinEleven() {
+	public void DebuildRemovesOwnPiecesAndForceDebuildAllWithinTen() {
 		Run("bs debuild 5");
 		Assert.Equal(new[] { "wood_wall(Clone)" }, Object.FindObjectsOfType<Piece>().Where(p => p.transform.position.z < 110).Select(p => p.name));
 		Run("bs forcedebuild 50");

@@ -67,8 +67,19 @@ public class WindowTests : Play {
 	}
 
 	[Fact]
+	public void BuildPanelFallsBackWhenThePickedFileGoes() {
+		Run("bs save 10 hut", "bs save 3 shed");
+		Open("BUILD");
+		Run("click 250 800");
+		string first = Interface.list[0], second = Interface.list[1];
+		Run("click 250 " + (Find(second).y + 5));
+		File.Delete("BuildShare/Builds/" + second);
+		Assert.Contains("Label 200,790 300x25 " + first, Run("screen"));
+	}
+
+	[Fact]
 	public void BuildPanelTogglesAndMovesTheGhost() {
-		Run("bs save 10 hut", "goto 200 0 200");
+		Run("bs save 10 hut", "goto 200 0 200", "bs prebuild none");
 		Open("BUILD");
 		Run("click 255 965");
 		Press("TOGGLE");
