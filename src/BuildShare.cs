@@ -21,7 +21,7 @@ namespace BuildShare {
 		public static List<string> GetBuilds(bool format) {
 			Init.instance.BuildShare();
 			string buildDirectory = Init.instance.GetBuildDirectory();
-			int siz = 1;
+			int number = 1;
 			List<string> names = new List<string>();
 			List<string> list = new List<string>{
 				""
@@ -43,9 +43,9 @@ namespace BuildShare {
 				Log.Message("\n[*]Builds Available:[*]");
 				foreach (string file in files) {
 					if (!file.Equals("")) {
-						Log.Message(siz.ToString() + ". " + Path.GetFileName(file));
-						names.Add(siz.ToString() + ". " + Path.GetFileName(file));
-						siz++;
+						Log.Message(number.ToString() + ". " + Path.GetFileName(file));
+						names.Add(number.ToString() + ". " + Path.GetFileName(file));
+						number++;
 					}
 				}
 			} else {
@@ -60,11 +60,11 @@ namespace BuildShare {
 		/// <summary>
 		/// These overloads center the save on the local player's current position.
 		/// </summary>
-		public static void SaveBuild(float radius, string Buildname, bool saveLandscape) {
-			SaveBuild(radius, Buildname, saveLandscape, Player.m_localPlayer.transform.position);
+		public static void SaveBuild(float radius, string buildName, bool saveLandscape) {
+			SaveBuild(radius, buildName, saveLandscape, Player.m_localPlayer.transform.position);
 		}
-		public static void SaveBuild(float radius, string Buildname) {
-			SaveBuild(radius, Buildname, false, Player.m_localPlayer.transform.position);
+		public static void SaveBuild(float radius, string buildName) {
+			SaveBuild(radius, buildName, false, Player.m_localPlayer.transform.position);
 		}
 
 		/// <summary>
@@ -394,12 +394,12 @@ namespace BuildShare {
 		public static void DrawRadius(float radius, Vector3 centerPoint) {
 			BuildShare.UnDrawRadius();
 			List<Piece> list = new List<Piece>();
-			int num = 0;
+			int rendererCount = 0;
 			Piece.GetAllPiecesInRadius(centerPoint, radius, list);
 			foreach (Piece piece in list) {
 				Renderer[] renderers = piece.gameObject.GetComponentsInChildren<Renderer>();
-				num = renderers.Length;
-				for (int i = 0; i < num; i++) {
+				rendererCount = renderers.Length;
+				for (int i = 0; i < rendererCount; i++) {
 					foreach (Material material in renderers[i].materials) {
 						if (material.HasProperty("_EmissionColor")) {
 							material.SetColor("_EmissionColor", new Color(0.25f, 0.25f, 0.7f, 0.9f));
@@ -407,7 +407,7 @@ namespace BuildShare {
 					}
 				}
 			}
-			Log.Message("Displaying Radius On " + num.ToString() + " Objects");
+			Log.Message("Displaying Radius On " + rendererCount.ToString() + " Objects");
 		}
 		public static void UnDrawRadius() {
 			List<Piece> list = new List<Piece>();

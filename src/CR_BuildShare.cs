@@ -16,15 +16,15 @@ namespace BuildShare
                 // Harmony's instance id should stay stable between releases.
                 Harmony harmony = new Harmony("com.valheim.cr_advanced_builder");
 
-                bool hasOnSpawned;
+                bool targetsLoaded;
                 do
                 {
                     // The loop polls once a second until both target methods resolve, so PatchAll
                     // never runs against types not yet loaded.
-                    hasOnSpawned = AccessTools.Method(typeof(Player), "OnSpawned") != null && AccessTools.Method(typeof(Console), "InputText") != null;
+                    targetsLoaded = AccessTools.Method(typeof(Player), "OnSpawned") != null && AccessTools.Method(typeof(Console), "InputText") != null;
                     Thread.Sleep(1000);
                 }
-                while (!hasOnSpawned);
+                while (!targetsLoaded);
 
                 // PatchAll applies every HarmonyPatch class in this assembly, including the spawn
                 // and console patches.

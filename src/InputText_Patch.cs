@@ -14,19 +14,19 @@ namespace BuildShare
         /// </summary>
         public static bool Prefix(Console __instance)
         {
-            Console context = Console.instance;
+            Console console = Console.instance;
             // Init.instance is only set after the first player spawn; input before that is left to
             // the game.
             if (Init.instance == null)
                 return true;
             string version = Init.instance.version;
-            string str = context.m_input.text;
+            string input = console.m_input.text;
             // Splitting on single spaces keeps empty entries, so a doubled space moves every later
             // argument up an index.
-            string[] words = str.Split(' ');
+            string[] words = input.Split(' ');
             // Only the exact bare words "ab" or "bs" print help; any trailing text falls into the
             // command branch instead.
-            if (str.Equals("ab") || str.Equals("bs"))
+            if (input.Equals("ab") || input.Equals("bs"))
             {
                 Log.Message("\n{*}BuildShare "+version+"{*}");
                 Log.Message("Creator & Developer : MainBuilder#0001");
@@ -139,27 +139,27 @@ namespace BuildShare
                 {
                     // TryParse accepts negative numbers, so the "positive" message only covers
                     // missing or non-numeric radii.
-                    if (words.Length > 2 && words[2].Length > 0 && float.TryParse(words[2], out float r))
+                    if (words.Length > 2 && words[2].Length > 0 && float.TryParse(words[2], out float radius))
                     {
                         /* No Terrain Parameter */
                         if (words.Length == 4)
                         {
                             /* Save Build */
                             if (BuildShare.HasCenterPoint())
-                                BuildShare.SaveBuild(r, words[3], false, BuildShare.GetCenterPoint());
+                                BuildShare.SaveBuild(radius, words[3], false, BuildShare.GetCenterPoint());
                             else
-                                BuildShare.SaveBuild(r, words[3]);
+                                BuildShare.SaveBuild(radius, words[3]);
                         }
                         /* Terrain Parameter*/
                         else if (words.Length == 5)
                         {
-                            if (bool.TryParse(words[4], out bool C))
+                            if (bool.TryParse(words[4], out bool saveLandscape))
                             {
                                 /* Save Build */
                                 if (BuildShare.HasCenterPoint())
-                                    BuildShare.SaveBuild(r, words[3], C, BuildShare.GetCenterPoint());
+                                    BuildShare.SaveBuild(radius, words[3], saveLandscape, BuildShare.GetCenterPoint());
                                 else
-                                    BuildShare.SaveBuild(r, words[3], C);
+                                    BuildShare.SaveBuild(radius, words[3], saveLandscape);
                             }
                             else
                             {
@@ -309,11 +309,11 @@ namespace BuildShare
                 {
                     try
                     {
-                        Init context1 = Init.instance;
+                        Init init = Init.instance;
                         // bool.Parse throws on anything but "true" or "false" in any case, which
                         // the catch reports as an invalid decision.
-                        context1.m_canWear = bool.Parse(words[2]);
-                        Log.Message("Allow Wear Set To: " + context1.m_canWear.ToString());
+                        init.m_canWear = bool.Parse(words[2]);
+                        Log.Message("Allow Wear Set To: " + init.m_canWear.ToString());
                         // Only pieces placed after this change take the new setting.
                         Log.Message("Only Buildings Placed After This Are Effected!\n");
                     }
@@ -361,8 +361,8 @@ namespace BuildShare
 
                 if (words[1] == "checkdamage")
                 {
-                    Init context1 = Init.instance;
-                    Log.Message("Allow Wear Set To: " + context1.m_canWear.ToString() + "\n");
+                    Init init = Init.instance;
+                    Log.Message("Allow Wear Set To: " + init.m_canWear.ToString() + "\n");
                 }
 
                 if (words[1] == "buildhelp")
@@ -414,9 +414,9 @@ namespace BuildShare
                 {
                     // The radius is not range-checked here, despite the 0-999 named in the
                     // warning.
-                    if (words.Length > 2 && float.TryParse(words[2], out float value))
+                    if (words.Length > 2 && float.TryParse(words[2], out float radius))
                     {
-                        TerrainMaster.RemoveFlora(value);
+                        TerrainMaster.RemoveFlora(radius);
                     }
                     else
                     {

@@ -95,7 +95,7 @@ namespace BuildShare
             }
         }
 
-        float sliderVisibility, thisSlider;
+        float orbitAngle, orbitSlider;
         private bool show;
         private int indexNumber;
         private void DoContentWindow(int windowID)
@@ -185,10 +185,10 @@ namespace BuildShare
                     buildX = GUI.TextArea(new Rect(20, 25, 120, 20), buildX); GUI.Label(new Rect(15, 5, 120, 20), "X Offset: ");
                     buildY = GUI.TextArea(new Rect(20, 75, 120, 20), buildY); GUI.Label(new Rect(15, 55, 120, 20), "Y Offset: ");
                     buildZ = GUI.TextArea(new Rect(20, 125, 120, 20), buildZ); GUI.Label(new Rect(15, 105, 120, 20), "Z Offset: ");
-                    thisSlider = GUI.HorizontalSlider(new Rect(20, 175, 120, 20), thisSlider, 0, 15);
+                    orbitSlider = GUI.HorizontalSlider(new Rect(20, 175, 120, 20), orbitSlider, 0, 15);
                     // Snaps the slider (0..15) to whole steps of 22.5 degrees, so the orbit runs
                     // from 0 to 337.5. Example: a raw value of 3.6 rounds to 4, which gives 90.
-                    sliderVisibility = Mathf.Round(thisSlider) * 22.5f; GUI.Label(new Rect(15, 155, 120, 20), "Y Orbit: " + sliderVisibility);
+                    orbitAngle = Mathf.Round(orbitSlider) * 22.5f; GUI.Label(new Rect(15, 155, 120, 20), "Y Orbit: " + orbitAngle);
 
                     GUI.Label(new Rect(15, 205, 110, 20), "Build Name");
                     if (GUI.Button(new Rect(dropDownRect.x, dropDownRect.y, dropDownRect.width, 25), ""))
@@ -235,7 +235,7 @@ namespace BuildShare
                                 // non-numeric text. Any such exception aborts the rest of this
                                 // window's drawing for that frame.
                                 Vector3 placementOffset = new Vector3(float.Parse(buildX), float.Parse(buildY), float.Parse(buildZ));
-                                float offsetYRot = sliderVisibility;
+                                float offsetYRot = orbitAngle;
                                 BuildShare.Build(list[indexNumber], placementOffset, offsetYRot);
                             }
                         }
@@ -254,7 +254,7 @@ namespace BuildShare
                             if (!Init.instance.m_inPrebuild)
                             {
                                 Vector3 placementOffset = new Vector3(float.Parse(buildX), float.Parse(buildY), float.Parse(buildZ));
-                                float offsetYRot = sliderVisibility;
+                                float offsetYRot = orbitAngle;
                                 BuildShare.PreBuild(list[indexNumber], placementOffset, offsetYRot, sliderPerc);
                             }
                             else
@@ -266,7 +266,7 @@ namespace BuildShare
                         if (GUI.Button(new Rect(15, 460, 110, 30), "UPDATE POS"))
                         {
                             Vector3 placementOffset = new Vector3(float.Parse(buildX), float.Parse(buildY), float.Parse(buildZ));
-                            float offsetYRot = sliderVisibility;
+                            float offsetYRot = orbitAngle;
                             BuildShare.UpdatePreBuild(placementOffset, offsetYRot);
                         }
                     }

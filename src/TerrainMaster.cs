@@ -69,8 +69,8 @@ namespace BuildShare {
 		/// removed too. A matching object name takes precedence over its parent.
 		/// </summary>
 		public static void RemoveFlora(float radius) {
-			Collider[] array = Physics.OverlapSphere(Player.m_localPlayer.transform.position, radius);
-			List<string> list = new List<string> {
+			Collider[] colliders = Physics.OverlapSphere(Player.m_localPlayer.transform.position, radius);
+			List<string> keywords = new List<string> {
 				"tree",
 				"rock",
 				"beech",
@@ -79,18 +79,18 @@ namespace BuildShare {
 				"ancient",
 				"bush"
 			};
-			foreach (Collider collider in array) {
+			foreach (Collider collider in colliders) {
 				GameObject gameObject = collider.gameObject;
 				Transform parent = gameObject.transform.parent;
 				GameObject parentObject = parent != null ? parent.gameObject : null;
 				GameObject target = null;
 				string parentName = parentObject != null ? parentObject.name.ToLower() : "";
 				string objectName = gameObject.name.ToLower();
-				foreach (string str in list) {
-					if (objectName.Contains(str)) {
+				foreach (string keyword in keywords) {
+					if (objectName.Contains(keyword)) {
 						target = gameObject;
 						break;
-					} else if (!(parentObject == null) && parentName.Contains(str)) {
+					} else if (!(parentObject == null) && parentName.Contains(keyword)) {
 						target = parentObject;
 					}
 				}

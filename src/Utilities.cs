@@ -76,20 +76,20 @@ namespace BuildShare {
 		/// Anchors 0 to 4 are right-middle, left-middle, top-left, bottom-left and bottom-right.
 		/// The 170 and 50 insets keep the panel on screen; other values leave the anchor unchanged.
 		/// </summary>
-		public static void SetUIAnchor(int i) {
-			if (i == 0) {
+		public static void SetUIAnchor(int anchor) {
+			if (anchor == 0) {
 				xAnchor = (float)Screen.width - 170f;
 				yAnchor = (float)(Screen.height / 2);
-			} else if (i == 1) {
+			} else if (anchor == 1) {
 				xAnchor = 6f;
 				yAnchor = (float)(Screen.height / 2);
-			} else if (i == 2) {
+			} else if (anchor == 2) {
 				xAnchor = 6f;
 				yAnchor = 6f;
-			} else if (i == 3) {
+			} else if (anchor == 3) {
 				xAnchor = 6f;
 				yAnchor = (float)Screen.height - 50f;
-			} else if (i == 4) {
+			} else if (anchor == 4) {
 				xAnchor = (float)Screen.width - 170f;
 				yAnchor = (float)Screen.height - 50f;
 			}
