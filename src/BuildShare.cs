@@ -26,7 +26,7 @@ namespace BuildShare {
 			List<string> list = new List<string>{
 				""
 			};
-			string[] files = new string[28];
+			string[] files;
 			try {
 				files = Directory.GetFiles(buildDirectory, "*.vbuild", SearchOption.TopDirectoryOnly);
 			} catch (Exception ex) {
@@ -79,7 +79,6 @@ namespace BuildShare {
 			banlist.Add("collider");
 			banlist.Add("Collider");
 			string buildPath = name;
-			Vector3 playerPOS = centerPoint;
 			Init.instance.BuildShare();
 			string buildDirectory = Init.instance.GetBuildDirectory();
 			Init.instance.BuildShare();
@@ -93,13 +92,13 @@ namespace BuildShare {
 				return;
 			}
 			List<Piece> list = new List<Piece>();
-			Piece.GetAllPiecesInRadius(playerPOS, radius, list);
+			Piece.GetAllPiecesInRadius(centerPoint, radius, list);
 			try {
 				using (TextWriter writer = File.CreateText(buildDirectory + buildPath)) {
 					foreach (Piece piece in list) {
 						// Misc pieces are skipped unless saveLandscape is set, except fireplaces,
 						// which are always kept.
-						if (piece.m_category == Piece.PieceCategory.Misc && !saveLandscape && !(piece.gameObject.GetComponent<Fireplace>() != null)) {
+						if (piece.m_category == Piece.PieceCategory.Misc && !saveLandscape && piece.gameObject.GetComponent<Fireplace>() == null) {
 							continue;
 						}
 						// Unity appends "(Clone)" to instantiated object names; keeping the text
@@ -109,9 +108,9 @@ namespace BuildShare {
 						})[0];
 						if (!banlist.Contains(pieceName)) {
 							Vector3 position = piece.transform.position;
-							float dx = position.x - playerPOS.x;
-							float dy = position.y - playerPOS.y;
-							float dz = position.z - playerPOS.z;
+							float dx = position.x - centerPoint.x;
+							float dy = position.y - centerPoint.y;
+							float dz = position.z - centerPoint.z;
 							Quaternion rotation = piece.transform.rotation;
 							float x = rotation.x;
 							float y = rotation.y;
@@ -244,8 +243,7 @@ namespace BuildShare {
 				prefabs.Clear();
 				ZNetScene.instance.Destroy(root);
 				stopwatch.Stop();
-				long elapsedMilliseconds = stopwatch.ElapsedMilliseconds;
-				Log.Message("Build: " + buildName + ", took " + ((int)elapsedMilliseconds).ToString() + "(ms) to complete.");
+				Log.Message("Build: " + buildName + ", took " + stopwatch.ElapsedMilliseconds.ToString() + "(ms) to complete.");
 				// A larger noise than the preview's 10.
 				Player.m_localPlayer.AddNoise(50f);
 			}
@@ -303,7 +301,7 @@ namespace BuildShare {
 				// A percentage above 100 would index past the end of lines; the exception is
 				// raised outside the per-line try.
 				float fraction = percentage / 100f;
-				float lineLimit = (float)lines.Length * fraction;
+				float lineLimit = lines.Length * fraction;
 				for (int i = 0; i < lineLimit; i++) {
 					string line = lines[i];
 					string[] parts = line.Split(new char[] {
@@ -382,8 +380,7 @@ namespace BuildShare {
 				targets.Clear();
 				prefabs.Clear();
 				stopwatch.Stop();
-				long elapsedMilliseconds = stopwatch.ElapsedMilliseconds;
-				Log.Message("PreBuild: " + buildName + ", took " + ((int)elapsedMilliseconds).ToString() + "(ms) to complete.");
+				Log.Message("PreBuild: " + buildName + ", took " + stopwatch.ElapsedMilliseconds.ToString() + "(ms) to complete.");
 				Player.m_localPlayer.AddNoise(10f);
 			}
 		}
@@ -453,7 +450,7 @@ namespace BuildShare {
 			}
 			List<Piece> list = new List<Piece>();
 			for (int i = 0; i < init.mostRecent.Count; i++) {
-				if (!(init.mostRecent[i] == null) && init.mostRecent[i].GetComponent<Piece>() != null) {
+				if (init.mostRecent[i] != null && init.mostRecent[i].GetComponent<Piece>() != null) {
 					list.Add(init.mostRecent[i].GetComponent<Piece>());
 				}
 			}
@@ -463,9 +460,7 @@ namespace BuildShare {
 		}
 		public static void SetCenterPoint(Vector3 loc) {
 			Init.instance.savePoint = loc;
-			string text = "Set Save Point To: ";
-			Vector3 vector = loc;
-			Log.Message(text + vector.ToString());
+			Log.Message("Set Save Point To: " + loc.ToString());
 		}
 		/// <summary>
 		/// The origin means none is set, as Utilities.GetSavePoint reads it.

@@ -235,8 +235,7 @@ namespace BuildShare
                                 // non-numeric text. Any such exception aborts the rest of this
                                 // window's drawing for that frame.
                                 Vector3 placementOffset = new Vector3(float.Parse(buildX), float.Parse(buildY), float.Parse(buildZ));
-                                float offsetYRot = orbitAngle;
-                                BuildShare.Build(list[indexNumber], placementOffset, offsetYRot);
+                                BuildShare.Build(list[indexNumber], placementOffset, orbitAngle);
                             }
                         }
                         if (GUI.Button(new Rect(15, 295, 110, 30), "GET BUILDS"))
@@ -254,8 +253,7 @@ namespace BuildShare
                             if (!Init.instance.m_inPrebuild)
                             {
                                 Vector3 placementOffset = new Vector3(float.Parse(buildX), float.Parse(buildY), float.Parse(buildZ));
-                                float offsetYRot = orbitAngle;
-                                BuildShare.PreBuild(list[indexNumber], placementOffset, offsetYRot, sliderPerc);
+                                BuildShare.PreBuild(list[indexNumber], placementOffset, orbitAngle, sliderPerc);
                             }
                             else
                             {
@@ -266,8 +264,7 @@ namespace BuildShare
                         if (GUI.Button(new Rect(15, 460, 110, 30), "UPDATE POS"))
                         {
                             Vector3 placementOffset = new Vector3(float.Parse(buildX), float.Parse(buildY), float.Parse(buildZ));
-                            float offsetYRot = orbitAngle;
-                            BuildShare.UpdatePreBuild(placementOffset, offsetYRot);
+                            BuildShare.UpdatePreBuild(placementOffset, orbitAngle);
                         }
                     }
                 }
@@ -328,8 +325,7 @@ namespace BuildShare
                 {
                     // Saves around the stored save point, not the player's position. The CURRENT
                     // button sets that point.
-                    Vector3 vector = Init.instance.savePoint;
-                    BuildShare.SaveBuild(int.Parse(saveRadius), saveName, saveTerrain, vector);
+                    BuildShare.SaveBuild(int.Parse(saveRadius), saveName, saveTerrain, Init.instance.savePoint);
                 }
 
                 if (GUI.Button(new Rect(190, topSpacer + 300, 100, 20), "PUBLISH"))
@@ -342,12 +338,11 @@ namespace BuildShare
                 // menu can therefore be removed from the other.
                 if (GUI.Button(new Rect(190, topSpacer + 350, 110, 25), "Displaying: " + showRadius.ToString()))
                 {
-                    Vector3 vector = Init.instance.savePoint;
                     int radius = int.Parse(saveRadius);
                     showRadius = !showRadius;
                     if (showRadius)
                     {
-                        BuildShare.DrawRadius(radius, vector);
+                        BuildShare.DrawRadius(radius, Init.instance.savePoint);
                     }
                     else if (!showRadius)
                     {

@@ -11,9 +11,8 @@ namespace BuildShare {
 			if (instance == null) {
 				return;
 			}
-			string text = log;
-			instance.Print(text);
-			Init.instance.displayItem = text;
+			instance.Print(log);
+			Init.instance.displayItem = log;
 		}
 		public static void Error(string log, Exception e) {
 			Console instance = Console.instance;
@@ -21,8 +20,7 @@ namespace BuildShare {
 				return;
 			}
 			string text = log.ToUpper();
-			string details = e.ToString();
-			instance.Print("<ERR> " + text + "\n" + details + "\n");
+			instance.Print("<ERR> " + text + "\n" + e.ToString() + "\n");
 			Init.instance.displayItem = text;
 		}
 		public static void Warning(string log, string e) {
@@ -31,8 +29,7 @@ namespace BuildShare {
 				return;
 			}
 			string text = log.ToUpper();
-			string details = e;
-			instance.Print("<WARN> " + text + "\n" + details + "\n");
+			instance.Print("<WARN> " + text + "\n" + e + "\n");
 			Init.instance.displayItem = text;
 		}
 	}

@@ -41,7 +41,7 @@ namespace BuildShare {
 			TerrainModifier.SetTriggerOnPlaced(true);
 			for (int i = 0; i < radiusX; i++) {
 				for (int j = 0; j < radiusY; j++) {
-					SpawnFloor(position + Vector3.down * 0.5f + transform.forward * (float)i + transform.right * (float)j, transform.rotation, prefab);
+					SpawnFloor(position + Vector3.down * 0.5f + transform.forward * i + transform.right * j, transform.rotation, prefab);
 				}
 			}
 			TerrainModifier.SetTriggerOnPlaced(false);
@@ -90,11 +90,11 @@ namespace BuildShare {
 					if (objectName.Contains(keyword)) {
 						target = gameObject;
 						break;
-					} else if (!(parentObject == null) && parentName.Contains(keyword)) {
+					} else if (parentObject != null && parentName.Contains(keyword)) {
 						target = parentObject;
 					}
 				}
-				if (!(target == null)) {
+				if (target != null) {
 					try {
 						ZNetScene.instance.Destroy(target);
 					} catch (Exception ex) {

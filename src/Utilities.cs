@@ -55,7 +55,7 @@ namespace BuildShare {
 			foreach (Transform transform in centerPoints) {
 				result += transform.position;
 			}
-			result /= (float)count;
+			result /= count;
 			return result;
 		}
 		public static void DirectToNexus() {
@@ -78,20 +78,20 @@ namespace BuildShare {
 		/// </summary>
 		public static void SetUIAnchor(int anchor) {
 			if (anchor == 0) {
-				xAnchor = (float)Screen.width - 170f;
-				yAnchor = (float)(Screen.height / 2);
+				xAnchor = Screen.width - 170f;
+				yAnchor = Screen.height / 2;
 			} else if (anchor == 1) {
 				xAnchor = 6f;
-				yAnchor = (float)(Screen.height / 2);
+				yAnchor = Screen.height / 2;
 			} else if (anchor == 2) {
 				xAnchor = 6f;
 				yAnchor = 6f;
 			} else if (anchor == 3) {
 				xAnchor = 6f;
-				yAnchor = (float)Screen.height - 50f;
+				yAnchor = Screen.height - 50f;
 			} else if (anchor == 4) {
-				xAnchor = (float)Screen.width - 170f;
-				yAnchor = (float)Screen.height - 50f;
+				xAnchor = Screen.width - 170f;
+				yAnchor = Screen.height - 50f;
 			}
 			// Toggling display off and on makes the interface pick up the new anchor.
 			Init.instance.manager.GetComponent<Interface>().display = false;
