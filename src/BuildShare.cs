@@ -466,7 +466,7 @@ namespace BuildShare {
 		/// The origin means none is set, as Utilities.GetSavePoint reads it.
 		/// </summary>
 		public static bool HasCenterPoint() {
-			return !Init.instance.savePoint.Equals(new Vector3(0f, 0f, 0f));
+			return !Init.instance.savePoint.Equals(Vector3.zero);
 		}
 		public static Vector3 GetCenterPoint() {
 			return Init.instance.savePoint;

@@ -182,7 +182,7 @@ namespace BuildShare
                 {
                     try
                     {
-                        Vector3 offset = new Vector3(0, 0, 0);
+                        Vector3 offset = Vector3.zero;
                         // The offset is read only when all three of x, y and z are given; with
                         // just one or two they are ignored and stay zero.
                         if (words.Length >= 6)
@@ -213,7 +213,7 @@ namespace BuildShare
                     try
                     {
                         int displayPercent = 100;
-                        Vector3 offset = new Vector3(0, 0, 0);
+                        Vector3 offset = Vector3.zero;
                         // The percentage is read only when exactly four words are given; a fifth
                         // word drops it back to 100.
                         if (words.Length == 4)
@@ -241,7 +241,7 @@ namespace BuildShare
                 {
                     try
                     {
-                        Vector3 offset = new Vector3(0, 0, 0);
+                        Vector3 offset = Vector3.zero;
                         // For "bs update 1 0 2 90": offset (1,0,2), yRot 90; the offset is read
                         // only when all three coordinates are given, otherwise it stays zero.
                         if (words.Length >= 5)

@@ -50,7 +50,7 @@ namespace BuildShare {
 		/// An empty list divides zero by zero and gives NaN components.
 		/// </summary>
 		public static Vector3 Centroid(List<Transform> centerPoints) {
-			Vector3 result = new Vector3(0f, 0f, 0f);
+			Vector3 result = Vector3.zero;
 			int count = centerPoints.Count;
 			foreach (Transform transform in centerPoints) {
 				result += transform.position;
@@ -64,10 +64,9 @@ namespace BuildShare {
 		}
 		public static string GetSavePoint() {
 			Vector3 savePoint = Init.instance.savePoint;
-			Vector3 vector = new Vector3(0f, 0f, 0f);
 			// The origin is treated as "not set", so a save point at exactly (0,0,0) reads as NONE
 			// SET.
-			if (savePoint.Equals(vector)) {
+			if (savePoint.Equals(Vector3.zero)) {
 				return "NONE SET";
 			}
 			return "X: " + ((int)savePoint.x).ToString() + ",Y: " + ((int)savePoint.y).ToString() + ",Z: " + ((int)savePoint.z).ToString();
