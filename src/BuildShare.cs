@@ -463,7 +463,7 @@ namespace BuildShare {
 			Log.Message("Set Save Point To: " + loc.ToString());
 		}
 		/// <summary>
-		/// The origin means none is set, as Utilities.GetSavePoint reads it.
+		/// The origin means none is set; Utilities.GetSavePoint shows that as NONE SET.
 		/// </summary>
 		public static bool HasCenterPoint() {
 			return !Init.instance.savePoint.Equals(Vector3.zero);

@@ -66,7 +66,7 @@ namespace BuildShare {
 			Vector3 savePoint = Init.instance.savePoint;
 			// The origin is treated as "not set", so a save point at exactly (0,0,0) reads as NONE
 			// SET.
-			if (savePoint.Equals(Vector3.zero)) {
+			if (!BuildShare.HasCenterPoint()) {
 				return "NONE SET";
 			}
 			return "X: " + ((int)savePoint.x).ToString() + ",Y: " + ((int)savePoint.y).ToString() + ",Z: " + ((int)savePoint.z).ToString();
